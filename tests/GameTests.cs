@@ -99,7 +99,7 @@ public class GameTests
         Assert.Equal(0, Count("menuClick"));
         Assert.Contains("particles Pointer 30", screen);
         Play("LeftArrow 60");
-        Assert.Contains("particles Pointer 90", Shoot(0));
+        Assert.Contains("particles Pointer 90", Play("Z", "130"));
         Assert.Equal(1, Count("menuClick"));
         Assert.Equal(2, Count("starHit"));
     }
