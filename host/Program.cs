@@ -14,7 +14,7 @@ using UnityEngine.UI;
 
 public static class Game
 {
-    public const float FrameTime = 0.02f;
+    const float FrameTime = 0.02f;
     static GameObject pauseCanvas;
     static Slider musicSlider, sfxSlider;
 
@@ -72,7 +72,7 @@ public static class Game
         return true;
     }
 
-    public static string Screen()
+    static string Screen()
     {
         var s = new StringBuilder();
         void Show(FormattableString line) => s.AppendLine(line.ToString(CultureInfo.InvariantCulture));
