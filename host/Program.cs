@@ -141,7 +141,6 @@ public static class Game
 
     static void Level()
     {
-        var sfx = Sounds();
         var hud = Make("HUD");
         Add<ScoreCounter>(Make("ScoreCounter"), "scoreText", Text("Score", "", hud), "pVals",
             Set(ScriptableObject.CreateInstance<PointValues>(), "starWake", 100, "starWhileAwake", 10, "moonChangePhase", 20, "moonFull", 50));
@@ -203,6 +202,6 @@ public static class Game
         var manager = Add<GameplayManager>(Make("GameplayManager"), "launcher", controls, "moon", Add<MoonBehaviour>(moon, "phaseSprites", phases),
             "victoryText", victory, "pauseCanvas", pauseCanvas, "musicSlider", musicSlider, "sfxSlider", sfxSlider);
         musicSlider.onValueChanged = manager.RelaySetMusicVolume;
-        sfxSlider.onValueChanged = sfx.SetSFXVolume;
+        sfxSlider.onValueChanged = Sounds().SetSFXVolume;
     }
 }

@@ -29,6 +29,7 @@ public class SFXManager : MonoBehaviour
             instance = this;
         }
         thisSource = gameObject.GetComponent<AudioSource>();
+        sfxVolume = PlayerPrefs.GetFloat("sfxVolume", sfxVolume);
     }
 
     // Start is called before the first frame update

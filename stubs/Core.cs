@@ -166,7 +166,7 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, float> values = new Dictionary<string, float>();
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static float GetFloat(string key) => values.GetValueOrDefault(key);
+        public static float GetFloat(string key, float defaultValue = 0) => values.GetValueOrDefault(key, defaultValue);
         public static void SetFloat(string key, float value) => values[key] = value;
     }
 
