@@ -17,12 +17,12 @@ namespace UnityEngine
         public static bool operator ==(Object a, Object b) => Alive(a) ? ReferenceEquals(a, b) : !Alive(b);
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static void Destroy(Object obj)
+        public static void Destroy(GameObject obj)
         {
-            if (obj is GameObject g && !g.dying) { g.dying = true; Engine.doomed.Add(g); }
+            if (!obj.dying) { obj.dying = true; Engine.doomed.Add(obj); }
         }
 
-        public static void DontDestroyOnLoad(Object target) => ((GameObject)target).kept = true;
+        public static void DontDestroyOnLoad(GameObject target) => target.kept = true;
 
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
